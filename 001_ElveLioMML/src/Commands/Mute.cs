@@ -1,0 +1,34 @@
+using System.Collections.Generic;
+using System.Linq;
+
+namespace ElveLio.MML.Commands
+{
+    /// <summary>
+    /// Adds the listed track numbers to the global mute list; duplicates are kept as given.
+    /// </summary>
+    class Mute : Command
+    {
+        int[] _data;
+
+        internal override void Parse(MMLBase mml)
+        {
+            var list = mml.Tmp.ListInt;
+            list.Clear();
+            do
+            {
+                mml.SkipWhiteSpace();
+                int v = mml.GetIntNotNull();
+                list.Add(v);
+                mml.SkipWhiteSpace();
+            }
+            while (mml.IsChar(','));
+            _data = list.ToArray();
+        }
+
+        internal override bool Pass2Compile(Pass2TrackData track)
+        {
+            track.Global.Mute.AddRange(_data);
+            return false;
+        }
+    }
+}

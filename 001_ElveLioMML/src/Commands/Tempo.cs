@@ -1,0 +1,25 @@
+namespace ElveLio.MML.Commands
+{
+    /// <summary>
+    /// Tempo in BPM, with decimals allowed in the range 5..500.
+    /// </summary>
+    class Tempo : Command
+    {
+        decimal _value;
+
+        internal override void Parse(MMLBase mml)
+        {
+            mml.SkipWhiteSpace();
+            _value = mml.GetDecimalRangeNotNull(5, 500);
+        }
+
+        internal override bool Pass2Compile(Pass2TrackData track)
+        {
+            // The event is placed at the raw tick, without the port adjustment that control events
+            // use.
+            var x = MusicData.ValvitiaEvent_Tempo.Create(track.Tick, track.EventId++, _value);
+            track.Valvitia.Add(ref x);
+            return false;
+        }
+    }
+}

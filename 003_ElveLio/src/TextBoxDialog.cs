@@ -1,0 +1,114 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace ElveLio
+{
+	/// <summary>
+	/// Modal dialog asking for a single line of text. OK stays disabled while the validator returns
+	/// a message.
+	/// </summary>
+	public class TextBoxDialog : Form
+	{
+		public delegate string Validator(string text);
+
+		private readonly TextBox _edit;
+		private readonly Label _label;
+		private readonly Validator _varidator;
+		private readonly Button _button1;
+
+		public string ResultText => _edit.Text;
+
+		public TextBoxDialog(string caption, Point point, string text, Validator validator)
+		{
+			SuspendLayout();
+
+			// Formのパラメータ。
+			this.Text = caption;
+			this.FormBorderStyle = FormBorderStyle.FixedDialog;
+			this.Location = point;
+			// A zero start size with AutoSize lets the form grow to fit its contents.
+			this.Size = new Size(0, 0);
+			this.AutoSize = true;
+			this.MaximizeBox = false;
+			this.MinimizeBox = false;
+			this.ShowInTaskbar = false;
+			this.StartPosition = FormStartPosition.Manual;
+
+			var leftright = new FlowLayoutPanel
+			{
+				Dock = DockStyle.Fill,
+				AutoSize = true,
+				FlowDirection = FlowDirection.TopDown
+			};
+			this.Controls.Add(leftright);
+
+			_edit = new TextBox
+			{
+				Width = 200,
+				Margin = new Padding(5, 5, 5, 5),
+				Text = text
+			};
+			_edit.TextChanged += ((sender, e) => { ValidateText(); });
+			leftright.Controls.Add(_edit);
+
+			_label = new Label
+			{
+				Height = this.Font.Height,
+				AutoSize = true,
+				Margin = new Padding(5, 5, 5, 5)
+			};
+			leftright.Controls.Add(_label);
+
+			var bottom = new FlowLayoutPanel
+			{
+				Dock = DockStyle.Fill,
+				AutoSize = true,
+				FlowDirection = FlowDirection.RightToLeft
+			};
+			leftright.Controls.Add(bottom);
+
+			_button1 = new Button
+			{
+				Text = "OK"
+			};
+			_button1.Click += Event_Ok;
+
+			var button2 = new Button
+			{
+				Text = "Cancel"
+			};
+
+			bottom.Controls.Add(button2);
+			bottom.Controls.Add(_button1);
+			this.AcceptButton = _button1;
+			this.CancelButton = button2;
+
+			// バリデータを登録する。
+			_varidator = validator;
+			// Runs once at the start so the initial text is checked before the user types
+			// anything.
+			ValidateText();
+
+			ResumeLayout(true);
+		}
+
+		private void ValidateText()
+		{
+			if (_varidator == null)
+				return;
+
+			string r = _varidator(_edit.Text);
+			// A null result means the text is valid. Any message disables OK and is shown in the
+			// label.
+			_button1.Enabled = null == r;
+			_label.Text = r;
+		}
+
+		private void Event_Ok(object sender, EventArgs e)
+		{
+			this.DialogResult = DialogResult.OK;
+			this.Close();
+		}
+	}
+}
