@@ -14,7 +14,8 @@ namespace ElveLio.MML
         System,
         End,
         MainTrack,
-        SubTrack
+        SubTrack,
+        Comment
     }
 
     /// <summary>

@@ -22,7 +22,7 @@ namespace ElveLio.MML
         /// Applies AdditionTick but clamps to 0. The second value is how far the clamped tick lies
         /// before Tick: Tick 10 and AdditionTick -30 give (0, 10).
         /// </summary>
-        internal (long, int) GetAdjustedTick()
+        internal (long Tick, int Adjust) GetAdjustedTick()
         {
             long adjTick = Tick + AdditionTick;
             if (adjTick < 0)

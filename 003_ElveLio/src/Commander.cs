@@ -229,7 +229,7 @@ namespace ElveLio
                 var proj = Container.Resolve<Project>();
                 // Caret info is shown only once progress has reached Phase4; before that nothing
                 // is displayed.
-                if (proj.CompileProgress < CompileProgress.Phase4) { return; }
+                if (proj.CompileProgress < CompileProgress.Pass2Done) { return; }
 
                 // コマンド情報を引っ張ってくる
 
@@ -255,35 +255,35 @@ namespace ElveLio
 
                 HighlightTextBuilder sb = new HighlightTextBuilder();
 
-                sb.Append(string.Format("{0,5} ", info.Tick), HighlightColor.Text);
+                sb.Append(string.Format("{0,5} ", info.Tick), HighlightColor.None);
                 if (name != null)
                 {
-                    sb.Append("_" + name, isMatch ? HighlightColor.RehearsalMark : HighlightColor.Comment);
+                    sb.Append("_" + name, isMatch ? HighlightColor.Symbol : HighlightColor.Comment);
                 }
-                sb.Append(" ", HighlightColor.Text);
+                sb.Append(" ", HighlightColor.None);
                 // Bar and beat come 0-based and are shown 1-based, e.g. bar 0, beat 1, tick 5
                 // prints as "  1:2:005".
-                sb.Append(string.Format("{0,3}", barbeat.Bar + 1), HighlightColor.Text);
+                sb.Append(string.Format("{0,3}", barbeat.Bar + 1), HighlightColor.None);
                 sb.Append(":", HighlightColor.Symbol);
-                sb.Append($"{barbeat.Beat + 1}", HighlightColor.Text);
+                sb.Append($"{barbeat.Beat + 1}", HighlightColor.None);
                 sb.Append(":", HighlightColor.Symbol);
-                sb.Append($"{barbeat.Tick:000}", HighlightColor.Text);
-                sb.Append(@"  ", HighlightColor.Text);
-                sb.Append(@"o", HighlightColor.OctaveChar);
-                sb.Append($"{info.Octave}", HighlightColor.Octave);
+                sb.Append($"{barbeat.Tick:000}", HighlightColor.None);
+                sb.Append(@"  ", HighlightColor.None);
+                sb.Append(@"o", HighlightColor.NoteControl);
+                sb.Append($"{info.Octave}", HighlightColor.Int);
                 sb.AppendNewLine();
 
                 // The letter comes from i (0..6 into name_table), but the color from the pitch
                 // class NoteNumber % 12 over twelve chromatic entries. For example, note number 61
-                // always uses Note_CS.
+                // always uses Note_Cs.
                 string[] name_table = new string[]{"C", "D", "E", "F", "G", "A", "B"};
                 var notes_table = new HighlightColor[]{
-                    HighlightColor.Note_C, HighlightColor.Note_CS,
-                    HighlightColor.Note_D, HighlightColor.Note_DS,
+                    HighlightColor.Note_C, HighlightColor.Note_Cs,
+                    HighlightColor.Note_D, HighlightColor.Note_Ds,
                     HighlightColor.Note_E,
-                    HighlightColor.Note_F, HighlightColor.Note_FS,
-                    HighlightColor.Note_G, HighlightColor.Note_GS,
-                    HighlightColor.Note_A, HighlightColor.Note_AS,
+                    HighlightColor.Note_F, HighlightColor.Note_Fs,
+                    HighlightColor.Note_G, HighlightColor.Note_Gs,
+                    HighlightColor.Note_A, HighlightColor.Note_As,
                     HighlightColor.Note_B,
                 };
                 foreach (var n in corrNotes)
@@ -294,7 +294,7 @@ namespace ElveLio
                     // p becomes repeated signs: 2 gives "++", -1 gives "-", 0 gives nothing.
                     string s2 = (p > 0) ? new string('+', p) : new string('-', Math.Abs(p));
                     sb.Append(s1 + s2, notes_table[j]);
-                    sb.Append($"{k} ", HighlightColor.Text);
+                    sb.Append($"{k} ", HighlightColor.None);
                 }
 
                 panel.SetText(sb);
@@ -402,7 +402,7 @@ namespace ElveLio
 
                 // Pass 1 runs only while progress is below Phase2, and pass 2 only at exactly
                 // Phase2. If pass 1 leaves progress at Phase1, pass 2 is skipped.
-                if (proj.CompileProgress < CompileProgress.Phase2)
+                if (proj.CompileProgress < CompileProgress.Pass1Done)
                 {
                     sw.Start();
                     proj.CompilePass1(multiThread);
@@ -414,7 +414,7 @@ namespace ElveLio
                     timePass1 = "skip";
                 }
 
-                if (proj.CompileProgress == CompileProgress.Phase2)
+                if (proj.CompileProgress == CompileProgress.Pass1Done)
                 {
                     sw.Restart();
                     proj.CompilePass2(multiThread);
@@ -436,7 +436,7 @@ namespace ElveLio
 
                 // Finalize runs only at Phase4 and conversion only at Phase5; a skipped stage
                 // shows as "skip".
-                if (proj.CompileProgress == CompileProgress.Phase4)
+                if (proj.CompileProgress == CompileProgress.Pass2Done)
                 {
                     sw.Restart();
                     proj.CompileFinalize(multiThread);
@@ -454,7 +454,7 @@ namespace ElveLio
                     return false;
                 }
 
-                if (proj.CompileProgress == CompileProgress.Phase5)
+                if (proj.CompileProgress == CompileProgress.AllDone)
                 {
                     var converter = Container.Resolve<SMFConverter>();
                     sw.Restart();
@@ -495,7 +495,7 @@ namespace ElveLio
 
             var proj = Container.Resolve<Project>();
 
-            if (proj.CompileProgress == CompileProgress.Phase1)
+            if (proj.CompileProgress == CompileProgress.Pass1Error)
             {
                 viewErrors(proj.ErrorsPass1);
                 return true;

@@ -21,9 +21,9 @@ namespace ElveLio
         }
 
         /// <summary>
-        /// Appending "ab" in ScoreLine adds two characters and two ScoreLine entries.
+        /// Appending "ab" in Symbol adds two characters and two Symbol entries.
         /// </summary>
-        public HighlightTextBuilder Append(string text, HighlightColor color = HighlightColor.Accepted)
+        public HighlightTextBuilder Append(string text, HighlightColor color = HighlightColor.None)
         {
             _sb.Append(text);
             _colors.AddRange(Enumerable.Repeat(color, text.Length));

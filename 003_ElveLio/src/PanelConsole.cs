@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using Sgry.Azuki;
 using Sgry.Azuki.WinForms;
 using ElveLio.MML;
-using Player.Settings;
 
 namespace ElveLio
 {
@@ -47,10 +46,10 @@ namespace ElveLio
         {
             var doc = _edit.Document;
             doc.Text = text;
-            // Colours every character as Accepted; an empty string sets no colours.
+            // Colours every character as None; an empty string sets no colours.
             for (var i = 0; i < text.Length; i++)
             {
-                doc.SetCharClass(i, (CharClass)HighlightColor.Accepted);
+                doc.SetCharClass(i, (CharClass)HighlightColor.None);
             }
         }
 

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using Sgry.Azuki;
 using Sgry.Azuki.WinForms;
-using Player.Settings;
 
 namespace ElveLio
 {

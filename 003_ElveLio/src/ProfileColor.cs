@@ -1,7 +1,6 @@
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using Sgry.Azuki;
-using Player.Settings;
 
 namespace ElveLio
 {
@@ -30,36 +29,36 @@ namespace ElveLio
             // A colour that gets no set() call stays as default(TextColor) and is still copied
             // into the scheme.
             TextColors = new TextColor[typeof(MML.HighlightColor).GetEnumValues().Length];
-            set(MML.HighlightColor.Accepted, Color.Black, Color.White);
-            set(MML.HighlightColor.Absent, Color.Gray, Color.White);
+            set(MML.HighlightColor.None, Color.Black, Color.White);
+            set(MML.HighlightColor.Error, Color.Gray, Color.White);
             set(MML.HighlightColor.Comment, Color.ForestGreen, Color.White);
-            set(MML.HighlightColor.Hedder1, Color.Blue, Color.White);
-            set(MML.HighlightColor.Hedder2, Color.BlueViolet, Color.White);
-            set(MML.HighlightColor.ScoreLine, Color.DarkCyan, Color.White);
-            set(MML.HighlightColor.AcceptedMusicalSymbol, Color.Black, Color.White);
-            set(MML.HighlightColor.PressedMusicalSymbol, Color.DarkGreen, Color.White);
-            set(MML.HighlightColor.TypedElements, Color.Maroon, Color.White);
-            set(MML.HighlightColor.TypedMusicalSymbol, Color.Red, Color.White);
-            set(MML.HighlightColor.RejectedStatement, Color.Chocolate, Color.White);
-            set(MML.HighlightColor.Unrecognized, Color.Red, Color.White);
-            set(MML.HighlightColor.Hedder3, Color.Teal, Color.White);
-            set(MML.HighlightColor.RejectedMusicalSymbol, Color.Magenta, Color.White);
-            set(MML.HighlightColor.TypingSource, Color.Maroon, Color.White);
-            set(MML.HighlightColor.CheckingNow, Color.Blue, Color.White);
-            set(MML.HighlightColor.NotationError, Color.OrangeRed, Color.White);
-            set(MML.HighlightColor.NotationWarning, Color.DarkGreen, Color.White);
-            set(MML.HighlightColor.NotationConfirm, Color.MediumVioletRed, Color.White);
-            set(MML.HighlightColor.GimmickSong, Color.Olive, Color.White);
-            set(MML.HighlightColor.GimmickPart, Color.BlueViolet, Color.White);
-            set(MML.HighlightColor.GimmickVelocity, Color.DarkOrange, Color.White);
-            set(MML.HighlightColor.GimmickTempo, Color.MediumSeaGreen, Color.White);
+            set(MML.HighlightColor.Int, Color.Blue, Color.White);
+            set(MML.HighlightColor.Float, Color.BlueViolet, Color.White);
+            set(MML.HighlightColor.Symbol, Color.DarkCyan, Color.White);
+            set(MML.HighlightColor.Note, Color.Black, Color.White);
+            set(MML.HighlightColor.Rest, Color.DarkGreen, Color.White);
+            set(MML.HighlightColor.NoteControl, Color.Maroon, Color.White);
+            set(MML.HighlightColor.TrackControl, Color.Red, Color.White);
+            set(MML.HighlightColor.SystemControl, Color.Chocolate, Color.White);
+            set(MML.HighlightColor.Note_C, Color.Red, Color.White);
+            set(MML.HighlightColor.Note_Cs, Color.Teal, Color.White);
+            set(MML.HighlightColor.Note_D, Color.Magenta, Color.White);
+            set(MML.HighlightColor.Note_Ds, Color.Maroon, Color.White);
+            set(MML.HighlightColor.Note_E, Color.Blue, Color.White);
+            set(MML.HighlightColor.Note_F, Color.OrangeRed, Color.White);
+            set(MML.HighlightColor.Note_Fs, Color.DarkGreen, Color.White);
+            set(MML.HighlightColor.Note_G, Color.MediumVioletRed, Color.White);
+            set(MML.HighlightColor.Note_Gs, Color.Olive, Color.White);
+            set(MML.HighlightColor.Note_A, Color.BlueViolet, Color.White);
+            set(MML.HighlightColor.Note_As, Color.DarkOrange, Color.White);
+            set(MML.HighlightColor.Note_B, Color.MediumSeaGreen, Color.White);
 
             // The shared default scheme object is changed here and kept as AzukiColorScheme.
             var acs = ColorScheme.Default;
             acs.BackColor = Color.White;
             foreach (var clr in TextColors)
             {
-                acs.SetColor(clr.Id, clr.Fore, clr.Back);
+                acs.SetColor((CharClass)clr.Id, clr.Fore, clr.Back);
             }
             AzukiColorScheme = acs;
         }

@@ -57,7 +57,7 @@ namespace ElveLio
             int jstart = Document.GetCharIndexFromLineColumnIndex(index, 0);
             for (int i = 0; i < colors.Length; ++i)
             {
-                Document.SetCharClass(jstart + i, colors[i]);
+                Document.SetCharClass(jstart + i, (CharClass)colors[i]);
             }
         }
 
