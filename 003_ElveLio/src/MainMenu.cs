@@ -17,7 +17,8 @@ namespace ElveLio
             // none.
             ToolStripMenuItem createItem(ToolStripItemCollection owner, string text, EventHandler onClick, Keys shortcutKeys)
             {
-                ToolStripMenuItem item = new ToolStripMenuItem(text, null, onClick, shortcutKeys);
+                // Mono's constructor drops shortcutKeys, so they are set again.
+                ToolStripMenuItem item = new ToolStripMenuItem(text, null, onClick, shortcutKeys) { ShortcutKeys = shortcutKeys };
                 owner.Add(item);
                 return item;
             }

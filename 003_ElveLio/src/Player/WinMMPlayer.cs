@@ -42,7 +42,8 @@ namespace ElveLio.Player
 				{
 					if (ev.Type == SMFEventType.Tempo) tempos.Add((ev.Tick, ev.Value));
 					if (ev.Type == SMFEventType.End) end = Math.Max(end, ev.Tick);
-					if (!ev.IsShortMessage || ev.Tick >= sequence.PlayTo) continue;
+					// At PlayTo only the notes that end there are still turned off.
+					if (!ev.IsShortMessage || ev.Tick > sequence.PlayTo || ev.Tick == sequence.PlayTo && ev.Type != SMFEventType.NoteOff) continue;
 					// A note that starts before PlayFrom is left out, its note-off with it.
 					if (ev.Type == SMFEventType.NoteOn && ev.Tick < sequence.PlayFrom) continue;
 					if (ev.Type == SMFEventType.NoteOff && ev.Tick - ev.Value2 < sequence.PlayFrom) continue;
