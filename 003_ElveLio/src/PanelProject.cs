@@ -153,7 +153,7 @@ namespace ElveLio
 			if (target == null || target == _view.TopNode) return;
 			var projitem = target.Tag as IProjectItem;
 			// The node is taken off the tree before the deletion is reported.
-			_view.Nodes.Remove(target);
+			target.Remove();
 			Commander.DeleteProjectItem(projitem);
 		}
 

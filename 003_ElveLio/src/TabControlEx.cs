@@ -20,6 +20,7 @@ namespace ElveLio
 			private readonly TabControlEx _owner;
 			private TabPage _dragTab = null;
 			private Rectangle _dragBox;
+			private bool _dragging;
 
 			internal DragDropHelper(TabControlEx owner)
 			{
@@ -48,7 +49,8 @@ namespace ElveLio
 
 			internal void MouseMove(MouseEventArgs e)
 			{
-				if (_dragTab == null)
+				// Mono delivers mouse moves during the drag, which must not start another one.
+				if (_dragTab == null || _dragging)
 					return;
 
 				// With a single tab there is nothing to reorder, so no drag is started.
@@ -57,7 +59,9 @@ namespace ElveLio
 				{
 					// DoDragDrop blocks until the drop ends, so clearing the tab afterwards ends
 					// this gesture.
+					_dragging = true;
 					_owner.DoDragDrop(_dragTab, DragDropEffects.Move);
+					_dragging = false;
 					_dragTab = null;
 				}
 			}

@@ -156,7 +156,7 @@ namespace ElveLio
 				Owner.SelectedNode = newnode;
 
 				// drag を削除する。
-				Owner.Nodes.Remove(target);
+				target.Remove();
 
 				// フォルダーの場合はオープンする。
 				if (newnode.Tag is FolderItem)
