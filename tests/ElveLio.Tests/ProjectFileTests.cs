@@ -1,0 +1,50 @@
+using System.IO;
+using System.Linq;
+using ElveLio.MML;
+using Xunit;
+
+namespace ElveLio.Tests
+{
+	public class ProjectFileTests
+	{
+		static string Tree(IProjectItem item)
+		{
+			return item.Name + (item is FolderItem ? "(" + string.Join(",", item.GetChildren().Select(Tree)) + ")" : "");
+		}
+
+		static Project SaveAndLoad(IProjectItem[] items)
+		{
+			var project = TestMml.Compile();
+			var root = project.ItemTree;
+			foreach (var item in items) root.AddChild(item);
+			project.ItemTree = root;
+			project.FilePath = Path.Combine(Path.GetTempPath(), "project.umml");
+			ProjectFile.Save(project);
+			var loaded = ProjectFile.Load(project.FilePath);
+			File.Delete(project.FilePath);
+			return loaded;
+		}
+
+		[Fact]
+		public void SavedProjectLoadsWithItsTreeAndTexts()
+		{
+			var folder = ProjectItems.CreateFolder("folder");
+			folder.AddChild(ProjectItems.CreateUnit("inner", "T1: c d\nT1: e"));
+			var loaded = SaveAndLoad(new[] { ProjectItems.CreateUnit("first", "T: t120"), folder, ProjectItems.CreateUnit("last", "T2: g") });
+
+			Assert.Equal("first,folder(inner),last", string.Join(",", loaded.ItemTree.GetChildren().Select(Tree)));
+			Assert.Equal(new[] { "T: t120", "T1: c d\nT1: e", "T2: g" }, loaded.Units.Select(u => u.Document.Text.Replace("\r\n", "\n")));
+			loaded.CompilePass1(false);
+			loaded.CompilePass2(false);
+			Assert.Equal(CompileProgress.Pass2Done, loaded.CompileProgress);
+		}
+
+		[Fact]
+		public void EmptyUnitsAndEmptyLastLinesSurvive()
+		{
+			var loaded = SaveAndLoad(new[] { ProjectItems.CreateUnit("empty", null), ProjectItems.CreateUnit("open", "T1: c\n"), ProjectItems.CreateUnit("after", "T1: d") });
+
+			Assert.Equal(new[] { "", "T1: c\n", "T1: d" }, loaded.Units.Select(u => u.Document.Text.Replace("\r\n", "\n")));
+		}
+	}
+}
