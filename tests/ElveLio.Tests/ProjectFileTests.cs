@@ -29,8 +29,8 @@ namespace ElveLio.Tests
 		public void SavedProjectLoadsWithItsTreeAndTexts()
 		{
 			var folder = ProjectItems.CreateFolder("folder");
-			folder.AddChild(ProjectItems.CreateUnit("inner", "T1: c d\nT1: e"));
-			var loaded = SaveAndLoad(new[] { ProjectItems.CreateUnit("first", "T: t120"), folder, ProjectItems.CreateUnit("last", "T2: g") });
+			folder.AddChild(TestMml.Unit("inner", "T1: c d\nT1: e"));
+			var loaded = SaveAndLoad(new[] { TestMml.Unit("first", "T: t120"), folder, TestMml.Unit("last", "T2: g") });
 
 			Assert.Equal("first,folder(inner),last", string.Join(",", loaded.ItemTree.GetChildren().Select(Tree)));
 			Assert.Equal(new[] { "T: t120", "T1: c d\nT1: e", "T2: g" }, loaded.Units.Select(u => u.Document.Text.Replace("\r\n", "\n")));
@@ -42,7 +42,7 @@ namespace ElveLio.Tests
 		[Fact]
 		public void EmptyUnitsAndEmptyLastLinesSurvive()
 		{
-			var loaded = SaveAndLoad(new[] { ProjectItems.CreateUnit("empty", null), ProjectItems.CreateUnit("open", "T1: c\n"), ProjectItems.CreateUnit("after", "T1: d") });
+			var loaded = SaveAndLoad(new[] { TestMml.Unit("empty", null), TestMml.Unit("open", "T1: c\n"), TestMml.Unit("after", "T1: d") });
 
 			Assert.Equal(new[] { "", "T1: c\n", "T1: d" }, loaded.Units.Select(u => u.Document.Text.Replace("\r\n", "\n")));
 		}

@@ -32,6 +32,11 @@ namespace ElveLio.Tests
 			return project;
 		}
 
+		internal static IProjectItem Unit(string name, string text)
+		{
+			return ProjectItems.CreateUnit(name, text);
+		}
+
 		internal static ValvitiaEvent[] Events(Project project, int track, EventType type)
 		{
 			return project.Sequence.FinalizedTracks.Single(t => t.Id == track).Sequence.Where(e => e.Type == type).ToArray();
