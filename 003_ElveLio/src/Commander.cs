@@ -227,7 +227,7 @@ namespace ElveLio
             try
             {
                 var proj = Container.Resolve<Project>();
-                // Caret info is shown only once progress has reached Phase4; before that nothing
+                // Caret info is shown only once progress has reached Pass2Done; before that nothing
                 // is displayed.
                 if (proj.CompileProgress < CompileProgress.Pass2Done) { return; }
 
@@ -400,8 +400,8 @@ namespace ElveLio
                 string timePass1, timePass2, timeFinalize, timeSMF;
                 var sw = new System.Diagnostics.Stopwatch();
 
-                // Pass 1 runs only while progress is below Phase2, and pass 2 only at exactly
-                // Phase2. If pass 1 leaves progress at Phase1, pass 2 is skipped.
+                // Pass 1 runs only while progress is below Pass1Done, and pass 2 only at exactly
+                // Pass1Done. If pass 1 leaves progress at Pass1Error, pass 2 is skipped.
                 if (proj.CompileProgress < CompileProgress.Pass1Done)
                 {
                     sw.Start();
@@ -434,7 +434,7 @@ namespace ElveLio
                     return false;
                 }
 
-                // Finalize runs only at Phase4 and conversion only at Phase5; a skipped stage
+                // Finalize runs only at Pass2Done and conversion only at AllDone; a skipped stage
                 // shows as "skip".
                 if (proj.CompileProgress == CompileProgress.Pass2Done)
                 {
