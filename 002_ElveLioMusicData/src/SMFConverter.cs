@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
 
 namespace ElveLio.MusicData
@@ -133,13 +134,8 @@ namespace ElveLio.MusicData
 				}
 			}
 
-			// A stable sort: the events of one tick keep their order, note-offs first.
-			var order = new int[list.Count];
-			for (int i = 0; i < order.Length; i++) order[i] = i;
-			int rank(int i) => list[i].Type == SMFEventType.NoteOff ? 0 : 1;
-			Array.Sort(order, (a, b) => list[a].Tick != list[b].Tick ? list[a].Tick.CompareTo(list[b].Tick) : rank(a) != rank(b) ? rank(a) - rank(b) : a - b);
-			var sorted = new List<SMFEvent>(order.Length + 1);
-			foreach (int i in order) sorted.Add(list[i]);
+			// OrderBy is stable: the events of one tick keep their order, note-offs first.
+			var sorted = list.OrderBy(e => e.Tick).ThenBy(e => e.Type == SMFEventType.NoteOff ? 0 : 1).ToList();
 			sorted.Add(new SMFEvent(Math.Max(end, sorted.Count > 0 ? sorted[sorted.Count - 1].Tick : 0), SMFEventType.End, 0));
 			return sorted;
 		}

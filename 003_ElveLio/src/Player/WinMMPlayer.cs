@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.Threading;
 using ElveLio.MusicData;
 
@@ -50,14 +51,9 @@ namespace ElveLio.Player
 					messages.Add((Math.Max(ev.Tick, sequence.PlayFrom), port, ev.Value));
 				}
 			}
-			// Stable: the messages of one tick keep the order of their tracks.
-			var order = new List<int>();
-			for (int i = 0; i < messages.Count; i++) order.Add(i);
-			order.Sort((a, b) => messages[a].Tick != messages[b].Tick ? messages[a].Tick.CompareTo(messages[b].Tick) : a - b);
 			tempos.Sort((a, b) => a.Tick.CompareTo(b.Tick));
 
-			// Milliseconds from the tick PlayFrom, through the tempo changes (120 BPM before the first).
-			double start = 0;
+			// Milliseconds from the start of the song, through the tempo changes (120 BPM before the first).
 			double milliseconds(long tick)
 			{
 				double ms = 0;
@@ -70,13 +66,13 @@ namespace ElveLio.Player
 					at = change.Tick;
 					tempo = change.Tempo;
 				}
-				return ms + (tick - at) * tempo / 1000.0 / sequence.TimeBase - start;
+				return ms + (tick - at) * tempo / 1000.0 / sequence.TimeBase;
 			}
-			start = milliseconds(sequence.PlayFrom);
+			double start = milliseconds(sequence.PlayFrom);
 
-			var schedule = new List<(double Time, int Port, int Message)>();
-			foreach (int i in order) schedule.Add((milliseconds(messages[i].Tick), messages[i].Port, messages[i].Message));
-			double finish = milliseconds(Math.Max(sequence.PlayFrom, Math.Min(end, sequence.PlayTo)));
+			// OrderBy is stable: the messages of one tick keep the order of their tracks.
+			var schedule = messages.OrderBy(m => m.Tick).Select(m => (milliseconds(m.Tick) - start, m.Port, m.Message)).ToList();
+			double finish = milliseconds(Math.Max(sequence.PlayFrom, Math.Min(end, sequence.PlayTo))) - start;
 			var ports = Ports;
 
 			_stop.Reset();
