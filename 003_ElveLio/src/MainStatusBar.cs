@@ -15,7 +15,9 @@ namespace ElveLio
         {
             _status = new StatusStrip();
             _status.SuspendLayout();
-            _label = new ToolStripLabel() { AutoSize = true };
+            // A blank line from the start: under Mono an empty label leaves the strip 3 px tall, and its
+            // growth at the first compile would shrink the editor pane after the splitters are restored.
+            _label = new ToolStripLabel() { AutoSize = true, Text = " " };
             _status.Items.Add(_label);
             _status.ResumeLayout();
 

@@ -45,5 +45,20 @@ namespace ElveLio.Tests
 			Assert.Equal(new[] { "one", "", "", "" }, setting.Device.Names);
 			Assert.NotNull(setting.Fonts);
 		}
+
+		[Fact]
+		public void RestoredSplitterStaysWhenTheStatusBarGetsItsFirstText()
+		{
+			using (var form = new System.Windows.Forms.Form { Width = 800, Height = 600 })
+			{
+				var panels = new MainSplitPanels(form);
+				var status = new MainStatusBar(form);
+				form.Show();
+				panels.Distance2 = 200;
+				status.SetText("pass1>0.1ms");
+				System.Windows.Forms.Application.DoEvents();
+				Assert.Equal(200, panels.Distance2);
+			}
+		}
 	}
 }
