@@ -68,11 +68,7 @@ namespace ElveLio
 			{
 				Form = FormSetting.Default();
 			}
-			if (!area.Contains(new Point(Form.Left, Form.Top)))
-			{
-				Form.Left = area.Left + (area.Width - Form.Width) / 2;
-				Form.Top = area.Top + (area.Height - Form.Height) / 2;
-			}
+			if (!area.Contains(new Point(Form.Left, Form.Top))) Form.CenterIn(area);
 			if (Form.Split1 < FormSetting.MinSplit || Form.Split1 > Form.Width / 2) Form.Split1 = Form.Width / 4;
 			if (Form.Split2 < FormSetting.MinSplit || Form.Split2 > Form.Height - 200) Form.Split2 = Form.Height / 2 - FormSetting.MinSplit;
 
@@ -105,9 +101,15 @@ namespace ElveLio
 			{
 				var area = Screen.PrimaryScreen.WorkingArea;
 				var form = new FormSetting { Width = Math.Max(MinWidth, area.Width * 3 / 4), Height = Math.Max(MinHeight, area.Height * 3 / 4) };
-				form.SetRect(area.Left + (area.Width - form.Width) / 2, area.Top + (area.Height - form.Height) / 2, form.Width, form.Height);
+				form.CenterIn(area);
 				form.SetSplit(form.Width / 4, form.Height / 2 - MinSplit);
 				return form;
+			}
+
+			internal void CenterIn(Rectangle area)
+			{
+				Left = area.Left + (area.Width - Width) / 2;
+				Top = area.Top + (area.Height - Height) / 2;
 			}
 
 			public void SetRect(int left, int top, int width, int height)
