@@ -56,8 +56,8 @@ namespace ElveLio
 
 		public void SetProjectName(string name)
 		{
-			_view.TopNode.Text = name;
-			_view.TopNode.Name = name;
+			_view.Nodes[0].Text = name;
+			_view.Nodes[0].Name = name;
 		}
 
 		private void InsertNewNode(TreeNode newnode, TreeNode target)
@@ -66,9 +66,9 @@ namespace ElveLio
 			// child; any other node gets it as the next sibling.
 			if (target == null)
 			{
-				_view.TopNode.Nodes.Add(newnode);
+				_view.Nodes[0].Nodes.Add(newnode);
 			}
-			else if (target == _view.TopNode || target.Tag is FolderItem)
+			else if (target == _view.Nodes[0] || target.Tag is FolderItem)
 			{
 				target.Nodes.Insert(0, newnode);
 			}
@@ -88,7 +88,7 @@ namespace ElveLio
 
 			// Names must be unique across the whole tree, folders included, because Find searches
 			// every level by node Name.
-			if (0 != _view.TopNode.Nodes.Find(text, true).Length)
+			if (0 != _view.Nodes[0].Nodes.Find(text, true).Length)
 				return "すでにある名前はつけられません。";
 
 			return null;
@@ -102,7 +102,7 @@ namespace ElveLio
 			var dchar = _dirty ? " *" : null;
 			// Name holds the bare project name, so the marker is added and removed without
 			// building up.
-			_view.TopNode.Text = _view.TopNode.Name + dchar;
+			_view.Nodes[0].Text = _view.Nodes[0].Name + dchar;
 		}
 
 		private void Event_OpenUnit(object sender, EventArgs e)
@@ -150,7 +150,7 @@ namespace ElveLio
 		private void Event_DeleteItem(object sender, EventArgs e)
 		{
 			TreeNode target = _view.SelectedNode;
-			if (target == null || target == _view.TopNode) return;
+			if (target == null || target == _view.Nodes[0]) return;
 			var projitem = target.Tag as IProjectItem;
 			// The node is taken off the tree before the deletion is reported.
 			target.Remove();
@@ -160,7 +160,7 @@ namespace ElveLio
 		private void Event_RenameUnit(object sender, EventArgs e)
 		{
 			TreeNode target = _view.SelectedNode;
-			if (target == null || target == _view.TopNode) return;
+			if (target == null || target == _view.Nodes[0]) return;
 			using (var dlg = new TextBoxDialog("新しい名前を入力",
 				Control.MousePosition, target.Name, Validator))
 			{

@@ -66,6 +66,13 @@ namespace ElveLio
 				}
 			}
 
+			internal void MouseUp()
+			{
+				// A release without a drag ends the gesture, so a later move with no button held
+				// starts none.
+				_dragTab = null;
+			}
+
 			internal void DragOver(DragEventArgs e)
 			{
 				Point point = _owner.PointToClient(new Point(e.X, e.Y));
@@ -288,6 +295,7 @@ namespace ElveLio
 		protected override void OnMouseUp(MouseEventArgs e)
 		{
 			base.OnMouseUp(e);
+			_ddhelp.MouseUp();
 
 			// 座標を計算し、それぞれのタブを調べる。
 			Point pt = new Point(e.X, e.Y);

@@ -88,7 +88,7 @@ namespace ElveLio
 				// 前後どちらに移動するか。
 				var mode = CheckTargetPoint(target, pt.Y);
 				// トップだった場合は強制的に下にする。
-				if (target == Owner.TopNode)
+				if (target == Owner.Nodes[0])
 				{
 					mode = TargetMode.Next;
 				}
@@ -124,9 +124,9 @@ namespace ElveLio
 				if (drop == null)
 				{
 					// どのノードにも属していない場合はトップに挿入する。
-					Owner.TopNode.Nodes.Add(newnode);
+					Owner.Nodes[0].Nodes.Add(newnode);
 				}
-				else if (drop == Owner.TopNode)
+				else if (drop == Owner.Nodes[0])
 				{
 					// トップの場合は一番最初に挿入する。
 					drop.Nodes.Insert(0, newnode);
@@ -248,8 +248,8 @@ namespace ElveLio
 
 		internal IProjectItem GetContent()
 		{
-			var tree = TopNode.Tag as IProjectItem;
-			correct(tree, TopNode.Nodes);
+			var tree = Nodes[0].Tag as IProjectItem;
+			correct(tree, Nodes[0].Nodes);
 			return tree;
 
 			void correct(IProjectItem item, TreeNodeCollection nodes)
@@ -303,7 +303,7 @@ namespace ElveLio
 
 		internal TreeNode GetLastNode()
 		{
-			var node = TopNode;
+			var node = Nodes[0];
 			DescendToLastNode(ref node);
 			return node;
 		}
@@ -311,7 +311,7 @@ namespace ElveLio
 		protected override void OnBeforeCollapse(TreeViewCancelEventArgs e)
 		{
 			// The root can never be collapsed.
-			if (e.Node == TopNode)
+			if (e.Node == Nodes[0])
 			{
 				e.Cancel = true;
 			}
@@ -372,7 +372,7 @@ namespace ElveLio
 
 			// ドラッグ元のデータを取得する。
 			if (e.Data.GetDataPresent(typeof(TreeNode)) &&
-				(TreeNode)e.Data.GetData(typeof(TreeNode)) != TopNode)
+				(TreeNode)e.Data.GetData(typeof(TreeNode)) != Nodes[0])
 			{
 				e.Effect = DragDropEffects.Move;
 				_ddhelp.DragOver(e);

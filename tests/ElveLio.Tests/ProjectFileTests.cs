@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using ElveLio.MML;
 using Xunit;
 
@@ -45,6 +46,25 @@ namespace ElveLio.Tests
 			var loaded = SaveAndLoad(new[] { TestMml.Unit("empty", null), TestMml.Unit("open", "T1: c\n"), TestMml.Unit("after", "T1: d") });
 
 			Assert.Equal(new[] { "", "T1: c\n", "T1: d" }, loaded.Units.Select(u => u.Document.Text.Replace("\r\n", "\n")));
+		}
+
+		[Fact]
+		public void ScrolledTreeIsReadBackFromItsRoot()
+		{
+			var root = TestMml.Compile().ItemTree;
+			for (int i = 0; i < 40; i++) root.AddChild(TestMml.Unit("u" + i, "T1: c"));
+			using (var form = new Form { Height = 200 })
+			{
+				var panel = new PanelProject(form);
+				panel.SetProject(root);
+				form.Show();
+				var view = (TreeView)form.Controls[0];
+				view.TopNode = view.Nodes[0].Nodes[20];
+
+				Assert.Same(view.Nodes[0].Nodes[20], view.TopNode);
+				Assert.Same(root, panel.GetProjectTree());
+				Assert.Equal(40, root.GetChildren().Count());
+			}
 		}
 	}
 }
