@@ -257,8 +257,9 @@ namespace ElveLio.MML
 					break;
 				}
 			}
-			// decimal.Parse follows the current culture, which decides how the '.' is read.
-			var ret = decimal.Parse(Text.Substring(start, Pointer - start));
+			// Read in the invariant culture, so the '.' is the decimal point whatever the machine's
+			// culture.
+			var ret = decimal.Parse(Text.Substring(start, Pointer - start), System.Globalization.CultureInfo.InvariantCulture);
 			if (ret < min || ret > max)
 			{
 				throw new MMLException("数値が範囲外です。");

@@ -166,14 +166,11 @@ namespace ElveLio.MML
 			_rhythms_array = null;
 		}
 
-		/// <summary>
-		/// _rhythms_array is not reset here, so RhythmNotes can still return the entries from
-		/// before Clear.
-		/// </summary>
 		public override void Clear()
 		{
 			base.Clear();
 			_rhythms.Clear();
+			_rhythms_array = null;
 		}
 	}
 

@@ -17,6 +17,18 @@ namespace ElveLio.Tests
 			Assert.Equal(500000, TestMml.Events(project, -1, EventType.Tempo).Single().Value1);
 			var signature = TestMml.Events(project, -1, EventType.TimeSignature).Single();
 			Assert.Equal((0L, 4, 4), (signature.Tick, signature.Value1, signature.Value2));
+
+			// A decimal tempo keeps its '.' as the decimal point under a culture that writes a comma.
+			var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+			System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+			try
+			{
+				Assert.Equal(960000, TestMml.Events(TestMml.Compile("T: t62.5"), -1, EventType.Tempo).Single().Value1);
+			}
+			finally
+			{
+				System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+			}
 		}
 
 		[Fact]

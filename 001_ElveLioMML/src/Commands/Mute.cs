@@ -27,7 +27,10 @@ namespace ElveLio.MML.Commands
 
         internal override bool Pass2Compile(Pass2TrackData track)
         {
-            track.Global.Mute.AddRange(_data);
+            lock (track.Global.Mute)
+            {
+                track.Global.Mute.AddRange(_data);
+            }
             return false;
         }
     }

@@ -28,7 +28,10 @@ namespace ElveLio.MML.Commands
 
         internal override bool Pass2Compile(Pass2TrackData track)
         {
-            track.Global.Solo.AddRange(_data);
+            lock (track.Global.Solo)
+            {
+                track.Global.Solo.AddRange(_data);
+            }
             return false;
         }
     }

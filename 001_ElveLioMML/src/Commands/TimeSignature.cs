@@ -38,17 +38,20 @@ namespace ElveLio.MML.Commands
         internal override bool Pass2Compile(Pass2TrackData track)
         {
             var ts = track.Global.TimeSignatures;
-            // Assumes the list already holds at least one entry, the signature currently in
-            // effect.
-            var current = ts[ts.Count - 1];
-            // The change must fall on a bar boundary of the current signature; e.g. 4/4 at time
-            // base 480 has 1920-tick bars, so ticks 0, 1920, 3840 and so on pass.
-            if ((track.Tick - current.Tick) % (current.GetBarTick(track.Global.TimeBase)) != 0)
-                throw new MMLException(this, "拍子コマンドは小節の先頭にのみ配置できます。");
-            var x = MusicData.ValvitiaEvent_TimeSignature.Create(track.Tick, track.EventId++, _numerator, _denominator);
-            track.Valvitia.Add(ref x);
-            // Appended so that later checks measure from this tick.
-            ts.Add(new TimeSignatureData(track.Tick, _numerator, _denominator));
+            lock (ts)
+            {
+                // Assumes the list already holds at least one entry, the signature currently in
+                // effect.
+                var current = ts[ts.Count - 1];
+                // The change must fall on a bar boundary of the current signature; e.g. 4/4 at time
+                // base 480 has 1920-tick bars, so ticks 0, 1920, 3840 and so on pass.
+                if ((track.Tick - current.Tick) % (current.GetBarTick(track.Global.TimeBase)) != 0)
+                    throw new MMLException(this, "拍子コマンドは小節の先頭にのみ配置できます。");
+                var x = MusicData.ValvitiaEvent_TimeSignature.Create(track.Tick, track.EventId++, _numerator, _denominator);
+                track.Valvitia.Add(ref x);
+                // Appended so that later checks measure from this tick.
+                ts.Add(new TimeSignatureData(track.Tick, _numerator, _denominator));
+            }
             return false;
         }
     }
