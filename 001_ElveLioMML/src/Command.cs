@@ -63,7 +63,7 @@ namespace ElveLio.MML
 		/// <para>音価集計</para>
 		/// </summary>
 		/// <returns>データコントロールコマンドかどうか</returns>
-		internal virtual bool Pass2AccumulateTapletData(TapletDataForAnalysis data)
+		internal virtual bool Pass2AccumulateTupletData(TupletDataForAnalysis data)
 		{
 			// DataControl かどうか
 			return false;
@@ -123,14 +123,14 @@ namespace ElveLio.MML
 		/// <summary>
 		/// タプレット対応版
 		/// </summary>
-		internal int CalcNoteValueWithTaplet(Pass2TrackData track)
+		internal int CalcNoteValueWithTuplet(Pass2TrackData track)
 		{
 			// 三連符とかだったら
-			if (track.IsTaplet)
+			if (track.IsTuplet)
 			{
 				// Inside a tuplet the precomputed lengths are consumed in order and the index
 				// advances on every call.
-				return track.DividedNoteValue[track.TapletNoteIndex++];
+				return track.DividedNoteValue[track.TupletNoteIndex++];
 			}
 			// 違ければ普通に音価を返す
 			return CalcNoteValue(track.NoteValue, track.Global.TimeBase);

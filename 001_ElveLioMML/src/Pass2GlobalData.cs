@@ -12,7 +12,7 @@ namespace ElveLio.MML
         internal int TimeBase { get; set; } = 480;
         internal long PlayFrom { get; set; }
         internal string SMFFileName { get; set; }
-        internal RehearsalMarkList ReheasalMarks { get; } = new RehearsalMarkList();
+        internal RehearsalMarkList RehearsalMarks { get; } = new RehearsalMarkList();
         internal Dictionary<string, Block> Macros { get; } = new Dictionary<string, Block>();
         internal List<TimeSignatureData> TimeSignatures { get; } = new List<TimeSignatureData>();
         internal List<int> Solo { get; } = new List<int>();
@@ -63,9 +63,9 @@ namespace ElveLio.MML
             return new BarBeatTick(barIdx, tick / bar, tick % bar);
         }
 
-        internal (bool, string) FindReheasalMark(long step)
+        internal (bool, string) FindRehearsalMark(long step)
         {
-            return ReheasalMarks.Find(step);
+            return RehearsalMarks.Find(step);
         }
     }
 

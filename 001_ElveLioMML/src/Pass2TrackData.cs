@@ -61,15 +61,15 @@ namespace ElveLio.MML
         internal int LastDelta { get; set; }
         internal int LastNoteEventIndex { get; set; }
         internal int[] DividedNoteValue { get; set; }
-        internal int TapletNoteIndex { get; set; }
-        internal bool IsTaplet { get; set; }
+        internal int TupletNoteIndex { get; set; }
+        internal bool IsTuplet { get; set; }
         internal int SPValue { get; set; }
 
         internal TrackGateTime GateTime { get; set; } = new TrackGateTime();
         internal TrackVelocity Velocity { get; set; } = new TrackVelocity();
         internal Stack<bool> RepeatIsFinal { get; } = new Stack<bool>();
-        internal TapletDataForAnalysis TapletDataForAnalysis { get; set; } = new TapletDataForAnalysis();
-        internal Stack<TapletDataForStacking> TapletStack { get; set; } = new Stack<TapletDataForStacking>();
+        internal TupletDataForAnalysis TupletDataForAnalysis { get; set; } = new TupletDataForAnalysis();
+        internal Stack<TupletDataForStacking> TupletStack { get; set; } = new Stack<TupletDataForStacking>();
 
         /// <summary>
         /// Snapshot of the state that Restore puts back; the rest of the track state is left as it

@@ -418,12 +418,12 @@ namespace ElveLio.MML
             return this._global.StepToBarBeatTick(step);
         }
 
-        public (bool, string) FindReheasalMark(long step)
+        public (bool, string) FindRehearsalMark(long step)
         {
-            return this._global.FindReheasalMark(step);
+            return this._global.FindRehearsalMark(step);
         }
 
-        public ElveLio.MusicData.Note[] CorrectNotes(long step)
+        public ElveLio.MusicData.Note[] CollectNotes(long step)
         {
             return this.Sequence.CollectNotes(step);
         }

@@ -65,11 +65,11 @@ namespace ElveLio.MML
                 PitchBendRange = 2,
                 LastNoteEventIndex = -1,
                 SPValue = 5,
-                RehearsalMarks = new TrackRehearsalMarkList(global.ReheasalMarks)
+                RehearsalMarks = new TrackRehearsalMarkList(global.RehearsalMarks)
             };
             data.GateTime.SetValue(100);
             data.Velocity.SetValue(100);
-            data.TapletDataForAnalysis.Macros = global.Macros;
+            data.TupletDataForAnalysis.Macros = global.Macros;
 
             try
             {

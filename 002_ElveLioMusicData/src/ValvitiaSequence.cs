@@ -48,7 +48,7 @@ namespace ElveLio.MusicData
 			SortedSet<Note> collected = new SortedSet<Note>();
 			foreach (ValvitiaTrack track in _tracks.Values)
 			{
-				foreach (Note note in track.CorrectNotes(step))
+				foreach (Note note in track.CollectNotes(step))
 				{
 					collected.Add(note);
 				}

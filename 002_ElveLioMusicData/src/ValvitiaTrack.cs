@@ -36,7 +36,7 @@ namespace ElveLio.MusicData
 			public int Compare(ValvitiaTrack x, ValvitiaTrack y) => x.Id - y.Id;
 		}
 
-		internal List<Note> CorrectNotes(long step)
+		internal List<Note> CollectNotes(long step)
 		{
 			List<Note> notes = new List<Note>();
 			// Reads the unsorted list, so results come before FinalizeData as well.

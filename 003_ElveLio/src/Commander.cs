@@ -201,7 +201,7 @@ namespace ElveLio
             var panel = Container.Resolve<PanelProject>();
             // A tree change marks the project unsaved and requests pass 2 only; each unit's pass 1
             // state is kept.
-            panel.IsDerty = true;
+            panel.IsDirty = true;
 
             var proj = Container.Resolve<Project>();
             // The project's tree is replaced by whatever the panel currently shows.
@@ -213,7 +213,7 @@ namespace ElveLio
         {
             // An edit forces pass 1 again for that unit alone and pass 2 for the whole project;
             // the real-time compile then runs just those stages.
-            Container.Resolve<PanelProject>().IsDerty = true;
+            Container.Resolve<PanelProject>().IsDirty = true;
 
             var proj = Container.Resolve<Project>();
             proj.FindUnitByName(name).IsCompletePass1 = false;
@@ -249,9 +249,9 @@ namespace ElveLio
 
                 // name is the mark found for the tick; isMatch chooses the rehearsal mark color
                 // over the comment color.
-                var (isMatch, name) = proj.FindReheasalMark(info.Tick);
+                var (isMatch, name) = proj.FindRehearsalMark(info.Tick);
                 var barbeat = proj.StepToBarBeatTick(info.Tick);
-                var corrNotes = proj.CorrectNotes(info.Tick);
+                var collectedNotes = proj.CollectNotes(info.Tick);
 
                 HighlightTextBuilder sb = new HighlightTextBuilder();
 
@@ -286,7 +286,7 @@ namespace ElveLio
                     HighlightColor.Note_A, HighlightColor.Note_As,
                     HighlightColor.Note_B,
                 };
-                foreach (var n in corrNotes)
+                foreach (var n in collectedNotes)
                 {
                     var (i, p, k) = n.GetValues();
                     int j = n.NoteNumber % 12;
@@ -541,7 +541,7 @@ namespace ElveLio
 
             ProjectFile.Save(proj);
             // Cleared only after Save returns.
-            panel.IsDerty = false;
+            panel.IsDirty = false;
         }
 
         /// <summary>

@@ -13,7 +13,7 @@ namespace ElveLio
 		private readonly TreeViewProject _view;
 		private bool _dirty = false;
 
-		public bool IsDerty
+		public bool IsDirty
 		{
 			get => _dirty;
 			set => SetDirty(value);

@@ -14,7 +14,7 @@ namespace ElveLio
 
 		private readonly TextBox _edit;
 		private readonly Label _label;
-		private readonly Validator _varidator;
+		private readonly Validator _validator;
 		private readonly Button _button1;
 
 		public string ResultText => _edit.Text;
@@ -85,7 +85,7 @@ namespace ElveLio
 			this.CancelButton = button2;
 
 			// バリデータを登録する。
-			_varidator = validator;
+			_validator = validator;
 			// Runs once at the start so the initial text is checked before the user types
 			// anything.
 			ValidateText();
@@ -95,10 +95,10 @@ namespace ElveLio
 
 		private void ValidateText()
 		{
-			if (_varidator == null)
+			if (_validator == null)
 				return;
 
-			string r = _varidator(_edit.Text);
+			string r = _validator(_edit.Text);
 			// A null result means the text is valid. Any message disables OK and is shown in the
 			// label.
 			_button1.Enabled = null == r;

@@ -231,17 +231,17 @@ namespace ElveLio
 			this.Nodes.Add(node);
 			// The root node is added first, then every child item is built into a node
 			// recursively.
-			correct(tree, node.Nodes);
+			collect(tree, node.Nodes);
 			node.Expand();
 			this.EndUpdate();
 
-			void correct(IProjectItem items, TreeNodeCollection nodes)
+			void collect(IProjectItem items, TreeNodeCollection nodes)
 			{
 				foreach (var item in items.GetChildren())
 				{
 					var item2 = CreateTreeNode(item);
 					nodes.Add(item2);
-					correct(item, item2.Nodes);
+					collect(item, item2.Nodes);
 				}
 			}
 		}
@@ -249,10 +249,10 @@ namespace ElveLio
 		internal IProjectItem GetContent()
 		{
 			var tree = Nodes[0].Tag as IProjectItem;
-			correct(tree, Nodes[0].Nodes);
+			collect(tree, Nodes[0].Nodes);
 			return tree;
 
-			void correct(IProjectItem item, TreeNodeCollection nodes)
+			void collect(IProjectItem item, TreeNodeCollection nodes)
 			{
 				// Rebuilds the item tree from the current node order, so reorders done by drag and
 				// drop are carried into the items. Only folders are walked further.
@@ -263,7 +263,7 @@ namespace ElveLio
 					item.AddChild(item2);
 					if (item2 is FolderItem)
 					{
-						correct(item2, node.Nodes);
+						collect(item2, node.Nodes);
 					}
 				}
 			}

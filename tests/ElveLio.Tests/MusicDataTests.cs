@@ -59,9 +59,9 @@ namespace ElveLio.Tests
 			// c sounds on 0..479, d and the unplayable o10b (131) from 480; track 2 doubles d.
 			var project = TestMml.Compile("T1: c d o10b\nT2: r d");
 
-			Assert.Equal(new[] { 60 }, project.CorrectNotes(479).Select(n => n.NoteNumber));
-			Assert.Equal(new[] { 62 }, project.CorrectNotes(480).Select(n => n.NoteNumber));
-			Assert.Empty(project.CorrectNotes(960));
+			Assert.Equal(new[] { 60 }, project.CollectNotes(479).Select(n => n.NoteNumber));
+			Assert.Equal(new[] { 62 }, project.CollectNotes(480).Select(n => n.NoteNumber));
+			Assert.Empty(project.CollectNotes(960));
 			Assert.Equal(255, Note.Tone(6, 0, 10, 0).Id);
 			Assert.Equal((1, 1, 5), Note.Rhythm(63).GetValues());
 		}

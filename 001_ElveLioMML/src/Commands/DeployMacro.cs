@@ -43,12 +43,12 @@ namespace ElveLio.MML.Commands
         /// <summary>
         /// Applies the same depth limit while collecting tuplet data.
         /// </summary>
-        internal override bool Pass2AccumulateTapletData(TapletDataForAnalysis data)
+        internal override bool Pass2AccumulateTupletData(TupletDataForAnalysis data)
         {
             if (data.MacroNest == 16)
                 throw new MMLException(this, "マクロのネストが深すぎる、もしくは循環参照しています。");
             data.MacroNest++;
-            GetMacroObj(data.Macros).Pass2AccumulateTapletData(data);
+            GetMacroObj(data.Macros).Pass2AccumulateTupletData(data);
             data.MacroNest--;
             return false;
         }

@@ -44,11 +44,11 @@ namespace ElveLio.MML.Commands
             global.Macros.Add(_symbol, this);
         }
 
-        internal override bool Pass2AccumulateTapletData(TapletDataForAnalysis data)
+        internal override bool Pass2AccumulateTupletData(TupletDataForAnalysis data)
         {
             foreach (var c in Child)
             {
-                c.Pass2AccumulateTapletData(data);
+                c.Pass2AccumulateTupletData(data);
             }
             return false;
         }

@@ -165,7 +165,7 @@ namespace ElveLio.MML.Commands
         /// <summary>
         /// A sub-track inside a tuplet is rejected.
         /// </summary>
-        internal override bool Pass2AccumulateTapletData(TapletDataForAnalysis data)
+        internal override bool Pass2AccumulateTupletData(TupletDataForAnalysis data)
         {
             throw new MMLException(this, "連符内にサブトラックは指定できません。");
         }

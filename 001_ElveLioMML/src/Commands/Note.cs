@@ -34,7 +34,7 @@ namespace ElveLio.MML.Commands
 			// 各パラメータ算出
 			int octave = track.Octave + track.OctaveOnce;
 			MusicData.Note note = MusicData.Note.Tone(NoteOffset, _accidental, octave, track.KeyShift);
-			int delta = CalcNoteValueWithTaplet(track);
+			int delta = CalcNoteValueWithTuplet(track);
 
 			// カレントトラックなら
 			if (HandlingTrack != -9999)
@@ -91,7 +91,7 @@ namespace ElveLio.MML.Commands
 			track.LastNoteEventIndex = track.Valvitia.LastIndex;
 			track.Tick += delta;
 		}
-		internal override bool Pass2AccumulateTapletData(TapletDataForAnalysis data)
+		internal override bool Pass2AccumulateTupletData(TupletDataForAnalysis data)
 		{
 			data.NoteCount++;
 			return false;
@@ -161,7 +161,7 @@ namespace ElveLio.MML.Commands
 
 			// パラメータ算出
 			MusicData.Note note = MusicData.Note.Rhythm(track.RhythmNotes[Id]);
-			int delta = CalcNoteValueWithTaplet(track);
+			int delta = CalcNoteValueWithTuplet(track);
 
 			track.LastNote = note;
 			track.LastDelta = delta;
@@ -171,7 +171,7 @@ namespace ElveLio.MML.Commands
 
 			return false;
 		}
-		internal override bool Pass2AccumulateTapletData(TapletDataForAnalysis data)
+		internal override bool Pass2AccumulateTupletData(TupletDataForAnalysis data)
 		{
 			data.NoteCount++;
 			return false;
@@ -194,7 +194,7 @@ namespace ElveLio.MML.Commands
 			track.LastNoteCommand = this;
 
 			// 音価取得
-			int delta = CalcNoteValueWithTaplet(track);
+			int delta = CalcNoteValueWithTuplet(track);
 			track.LastDelta = delta;
 
 			// 経過時間追加
@@ -217,7 +217,7 @@ namespace ElveLio.MML.Commands
 			track.GateTime.GetValue();
 			track.Velocity.GetValue();
 		}
-		internal override bool Pass2AccumulateTapletData(TapletDataForAnalysis data)
+		internal override bool Pass2AccumulateTupletData(TupletDataForAnalysis data)
 		{
 			data.NoteCount++;
 			return false;
@@ -239,7 +239,7 @@ namespace ElveLio.MML.Commands
 			track.LastNoteEventIndex = -1;      // タイ対象外にするためにクリーン
 
 			// 音価取得
-			int notevalue = CalcNoteValue(track.NoteValue, track.Global.TimeBase);    // TIPS: 逆行は連符を超えて後方ブロックに進めないのでWithTapletを使う必要がない
+			int notevalue = CalcNoteValue(track.NoteValue, track.Global.TimeBase);    // TIPS: 逆行は連符を超えて後方ブロックに進めないのでWithTupletを使う必要がない
 
 			// 経過時間追加
 			track.Tick -= notevalue;
@@ -249,7 +249,7 @@ namespace ElveLio.MML.Commands
 			}
 			return false;
 		}
-		internal override bool Pass2AccumulateTapletData(TapletDataForAnalysis data)
+		internal override bool Pass2AccumulateTupletData(TupletDataForAnalysis data)
 		{
 			throw new MMLException(this, "連符内に逆行指定はできません。");
 		}
@@ -289,7 +289,7 @@ namespace ElveLio.MML.Commands
 			}
 			return false;
 		}
-		internal override bool Pass2AccumulateTapletData(TapletDataForAnalysis data)
+		internal override bool Pass2AccumulateTupletData(TupletDataForAnalysis data)
 		{
 			data.NoteCount += _value;
 			return false;
@@ -308,7 +308,7 @@ namespace ElveLio.MML.Commands
 		}
 		internal override bool Pass2Compile(Pass2TrackData track)
 		{
-			int notevalue = CalcNoteValueWithTaplet(track);
+			int notevalue = CalcNoteValueWithTuplet(track);
 
 			track.Tick += notevalue;
 
@@ -324,7 +324,7 @@ namespace ElveLio.MML.Commands
 			}
 			return false;
 		}
-		internal override bool Pass2AccumulateTapletData(TapletDataForAnalysis data)
+		internal override bool Pass2AccumulateTupletData(TupletDataForAnalysis data)
 		{
 			data.NoteCount++;
 			return false;
@@ -343,12 +343,12 @@ namespace ElveLio.MML.Commands
 			track.NoteValue = CalcNoteValue(track.NoteValue, track.Global.TimeBase);
 			return false;  // 次符指令は残す
 		}
-		internal override bool Pass2AccumulateTapletData(TapletDataForAnalysis data)
+		internal override bool Pass2AccumulateTupletData(TupletDataForAnalysis data)
 		{
 			// HACK: 連符ブロック内では全体の音数を元に音価を補正する必要があり、その最終形を取得できないので、他のブロック命令とは異なり取得時にエラーチェックには行かない
 			// 乗数値はNoteValuesで保持
 			data.NoteValue = CalcNoteValue(data.NoteValue, data.TimeBase);
-			return false;  // 次符指令は残す(extendTapletがあるとデバイジョンの値が異なるため指令残す必要がある)
+			return false;  // 次符指令は残す(extendTupletがあるとデバイジョンの値が異なるため指令残す必要がある)
 		}
 	}
 

@@ -6,12 +6,12 @@ namespace ElveLio.MML.Commands
     /// </summary>
     class PitchBend : Control
     {
-        bool isHarfToneMode;
+        bool isHalfToneMode;
         int _value;
 
         internal override void Parse(MMLBase mml)
         {
-            if (ParseHarfTone(mml))
+            if (ParseHalfTone(mml))
                 return;
             if (ParseOnTime(mml, -8192, 8191))
                 return;
@@ -24,7 +24,7 @@ namespace ElveLio.MML.Commands
         /// Semitone form: accepts -36..36 and is converted to raw bend units only at compile time,
         /// when the range is known.
         /// </summary>
-        internal bool ParseHarfTone(MMLBase mml)
+        internal bool ParseHalfTone(MMLBase mml)
         {
             if (!mml.IsChar('h'))
                 return false;
@@ -33,7 +33,7 @@ namespace ElveLio.MML.Commands
 
             _value = mml.GetSignedIntRangeNotNull(-36, 36);
 
-            isHarfToneMode = true;
+            isHalfToneMode = true;
 
             return true;
         }
@@ -46,7 +46,7 @@ namespace ElveLio.MML.Commands
             {
                 case Mode.None:
                     int value;
-                    if (isHarfToneMode)
+                    if (isHalfToneMode)
                     {
                         // Semitones are scaled so that the full range equals 0x2000, then clamped;
                         // e.g. 3 semitones at range 2 gives 12288, clamped to 8191.

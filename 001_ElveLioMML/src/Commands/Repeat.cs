@@ -46,7 +46,7 @@ namespace ElveLio.MML.Commands
 		/// <summary>
 		/// Counts notes as compilation would play them, including the early stop on the final pass.
 		/// </summary>
-		internal override bool Pass2AccumulateTapletData(TapletDataForAnalysis data)
+		internal override bool Pass2AccumulateTupletData(TupletDataForAnalysis data)
 		{
 			data.RepeatIsFinal.Push(false);
 			for (int i = 0; i < _value; i++)
@@ -58,7 +58,7 @@ namespace ElveLio.MML.Commands
 				}
 				foreach (Command c in Child)
 				{
-					if (c.Pass2AccumulateTapletData(data))
+					if (c.Pass2AccumulateTupletData(data))
 					{
 						break;
 					}
@@ -89,7 +89,7 @@ namespace ElveLio.MML.Commands
 			return track.RepeatIsFinal.Peek();
 		}
 
-		internal override bool Pass2AccumulateTapletData(TapletDataForAnalysis data)
+		internal override bool Pass2AccumulateTupletData(TupletDataForAnalysis data)
 		{
 			return data.RepeatIsFinal.Peek();
 		}

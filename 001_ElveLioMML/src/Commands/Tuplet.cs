@@ -11,12 +11,12 @@ namespace ElveLio.MML.Commands
 
 		internal override bool Pass2Compile(Pass2TrackData track)
 		{
-			var data = track.TapletDataForAnalysis;
+			var data = track.TupletDataForAnalysis;
 			data.Initialize(track.NoteValue, track.Global.TimeBase);
 
 			foreach (Command c in Child)
 			{
-				c.Pass2AccumulateTapletData(data);
+				c.Pass2AccumulateTupletData(data);
 			}
 			// ブロック開始、終端子以外の命令を検索、見つからなかったらコンパイル停止
 			if (Child.Count == 0)
@@ -24,7 +24,7 @@ namespace ElveLio.MML.Commands
 				throw new MMLException(this, "連符が閉じられてません。");
 			}
 			// Only the last child is checked as the closing command.
-			var end = Child[Child.Count - 1] as ITapletEnd;   // とりあえず末尾を終端子とする
+			var end = Child[Child.Count - 1] as ITupletEnd;   // とりあえず末尾を終端子とする
 			if (end == null)
 			{
 				throw new MMLException(this, "連符が閉じられてません。");
@@ -39,16 +39,16 @@ namespace ElveLio.MML.Commands
 
 			// 全体の音価計算
 			int notevalue;
-			if (track.IsTaplet)
+			if (track.IsTuplet)
 			{
 				// HACK: 外部ブロックで施されてる連符は、terminaterを連符の外で検索して値を取得できないので、 
 				//       外部の音価/命令から split index を使って直接値を出す
 				//       ※ ただし、全体の音数を揃える de-virision はブロックの外では補正しない
-				notevalue = track.DividedNoteValue[track.TapletNoteIndex++];
+				notevalue = track.DividedNoteValue[track.TupletNoteIndex++];
 
 				// HACK: 現在のステートを切り替える関係でスタックしなければならない
-				TapletDataForStacking td = new TapletDataForStacking(track.DividedNoteValue, track.TapletNoteIndex);
-				track.TapletStack.Push(td);
+				TupletDataForStacking td = new TupletDataForStacking(track.DividedNoteValue, track.TupletNoteIndex);
+				track.TupletStack.Push(td);
 			}
 			else
 			{
@@ -57,42 +57,42 @@ namespace ElveLio.MML.Commands
 
 			// 連符ごとの音価確定
 			int[] divided_notevalues = new int[data.NoteCount];
-			int devided_notevalue = notevalue / data.NoteCount;
+			int divided_notevalue = notevalue / data.NoteCount;
 			for (int i = 0; i < divided_notevalues.Length; i++)
 			{
-				divided_notevalues[i] = devided_notevalue;
+				divided_notevalues[i] = divided_notevalue;
 			}
-			for (int i = 0; i < notevalue - devided_notevalue * data.NoteCount; i++)
+			for (int i = 0; i < notevalue - divided_notevalue * data.NoteCount; i++)
 			{
 				divided_notevalues[i]++;
 			}
 
-			track.IsTaplet = true;
+			track.IsTuplet = true;
 			track.DividedNoteValue = divided_notevalues;
-			track.TapletNoteIndex = 0;
+			track.TupletNoteIndex = 0;
 			base.Pass2Compile(track);
 
 			// 状態を戻す
-			if (track.TapletStack.Count > 0)
+			if (track.TupletStack.Count > 0)
 			{
-				TapletDataForStacking td = track.TapletStack.Pop();
+				TupletDataForStacking td = track.TupletStack.Pop();
 				track.DividedNoteValue = td.DividedNoteValue;
-				track.TapletNoteIndex = td.TapletNoteIndex;
+				track.TupletNoteIndex = td.TupletNoteIndex;
 			}
 			else
 			{
-				track.IsTaplet = false;
+				track.IsTuplet = false;
 			}
 			return false;
 		}
-		internal override bool Pass2AccumulateTapletData(TapletDataForAnalysis data)
+		internal override bool Pass2AccumulateTupletData(TupletDataForAnalysis data)
 		{
 			data.NoteCount++;
 			return false;
 		}
 	}
 
-	internal class InlineBlockEnd : BlockEnd, ITapletEnd
+	internal class InlineBlockEnd : BlockEnd, ITupletEnd
 	{
 		protected override bool IsMatchBlockMode(StructureData sd)
 		{

@@ -3,7 +3,7 @@ namespace ElveLio.MML
     /// <summary>
     /// Computes the length that fills the rest of a tuplet.
     /// </summary>
-    interface ITapletEnd
+    interface ITupletEnd
     {
         /// <summary>
         /// 長さを残り全体にしたときの長さを得る

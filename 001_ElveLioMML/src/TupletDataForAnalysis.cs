@@ -5,7 +5,7 @@ namespace ElveLio.MML
     /// <summary>
     /// State used while analysing a tuplet, separate from the compiled state.
     /// </summary>
-    class TapletDataForAnalysis
+    class TupletDataForAnalysis
     {
         internal int NoteCount;
         internal int NoteValue;
@@ -26,14 +26,14 @@ namespace ElveLio.MML
         }
     }
 
-    struct TapletDataForStacking
+    struct TupletDataForStacking
     {
         public int[] DividedNoteValue;
-        public int TapletNoteIndex;
-        internal TapletDataForStacking(int[] div, int index)
+        public int TupletNoteIndex;
+        internal TupletDataForStacking(int[] div, int index)
         {
             this.DividedNoteValue = div;
-            this.TapletNoteIndex = index;
+            this.TupletNoteIndex = index;
         }
     }
 }
