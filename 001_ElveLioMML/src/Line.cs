@@ -40,7 +40,7 @@ namespace ElveLio.MML
 		/// <summary>
 		/// 字句解析 1-B
 		/// <para>トラックラインを解析</para>
-		/// <para>parse before:analPass1A</para>
+		/// <para>parse before: Pass1ParseA</para>
 		/// </summary>
 		internal void Pass1ParseB(ref CommandInfo info)
 		{

@@ -392,7 +392,7 @@ namespace ElveLio.MML
 			var list = Tmp.ListNoteValue;
 			list.Clear();
 			// '^' makes the next part add and '\' makes it subtract; the first part always adds.
-			bool b = true;
+			bool add = true;
 
 			while (true)
 			{
@@ -403,21 +403,21 @@ namespace ElveLio.MML
 				{
 					// When a number is required every part must have one from 1 to 1920; otherwise
 					// a missing number means the default length.
-					var og = GetIntRangeNotNull(1, 1920);
-					nvd.Mode = b ? NoteValueDataMode.AddRelative : NoteValueDataMode.SubRelative;
-					nvd.Value = og;
+					var value = GetIntRangeNotNull(1, 1920);
+					nvd.Mode = add ? NoteValueDataMode.AddRelative : NoteValueDataMode.SubRelative;
+					nvd.Value = value;
 				}
 				else
 				{
-					var og = GetIntRange(1, 1920);
-					if (og == null)
+					var value = GetIntRange(1, 1920);
+					if (value == null)
 					{
-						nvd.Mode = b ? NoteValueDataMode.AddDefault : NoteValueDataMode.SubDefault;
+						nvd.Mode = add ? NoteValueDataMode.AddDefault : NoteValueDataMode.SubDefault;
 					}
 					else
 					{
-						nvd.Mode = b ? NoteValueDataMode.AddRelative : NoteValueDataMode.SubRelative;
-						nvd.Value = og.Value;
+						nvd.Mode = add ? NoteValueDataMode.AddRelative : NoteValueDataMode.SubRelative;
+						nvd.Value = value.Value;
 					}
 				}
 
@@ -431,11 +431,11 @@ namespace ElveLio.MML
 				SkipWhiteSpace();
 				if (IsChar('^'))
 				{
-					b = true;
+					add = true;
 				}
 				else if (IsChar('\\'))
 				{
-					b = false;
+					add = false;
 				}
 				else
 				{

@@ -36,7 +36,7 @@ namespace ElveLio.MML
         /// </summary>
         internal BarBeatTick StepToBarBeatTick(long step)
         {
-            int bar, tick;
+            int beatTick, tick;
 
             int barIdx = 0;
             int i = 0;
@@ -50,9 +50,8 @@ namespace ElveLio.MML
                     long dtick = step - tsTick;
                     barIdx += (int)(dtick / barTick);
                     tick = (int)(dtick % barTick);
-                    // Despite the name, this is the ticks per beat: 480 * 4 / 8 = 240 for an
-                    // eighth-note beat.
-                    bar = TimeBase * 4 / TimeSignatures[i].Denominator;
+                    // Ticks per beat: 480 * 4 / 8 = 240 for an eighth-note beat.
+                    beatTick = TimeBase * 4 / TimeSignatures[i].Denominator;
                     break;
                 }
 
@@ -60,7 +59,7 @@ namespace ElveLio.MML
                 i++;
             }
 
-            return new BarBeatTick(barIdx, tick / bar, tick % bar);
+            return new BarBeatTick(barIdx, tick / beatTick, tick % beatTick);
         }
 
         internal (bool, string) FindRehearsalMark(long step)

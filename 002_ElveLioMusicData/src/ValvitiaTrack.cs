@@ -44,7 +44,7 @@ namespace ElveLio.MusicData
 			{
 				ValvitiaEvent ev = _list[j];
 				if (ev.Type != EventType.NoteOn) continue;
-				(Note note, int port, int length) = ValvitiaEvent_NoteOn.Read(ref ev);
+				(Note note, int adjust, int length) = ValvitiaEvent_NoteOn.Read(ref ev);
 				// Half-open span: a note at tick 100 of length 20 sounds on steps 100 through 119;
 				// note id 255 is skipped.
 				if(note.Id != 255 && step >= ev.OriginalTick && step < ev.OriginalTick + length)

@@ -273,7 +273,7 @@ namespace ElveLio
                 sb.Append($"{info.Octave}", HighlightColor.Int);
                 sb.AppendNewLine();
 
-                // The letter comes from i (0..6 into name_table), but the color from the pitch
+                // The letter comes from letter (0..6 into name_table), but the color from the pitch
                 // class NoteNumber % 12 over twelve chromatic entries. For example, note number 61
                 // always uses Note_Cs.
                 string[] name_table = new string[]{"C", "D", "E", "F", "G", "A", "B"};
@@ -288,13 +288,13 @@ namespace ElveLio
                 };
                 foreach (var n in collectedNotes)
                 {
-                    var (i, p, k) = n.GetValues();
-                    int j = n.NoteNumber % 12;
-                    string s1 = name_table[i];
-                    // p becomes repeated signs: 2 gives "++", -1 gives "-", 0 gives nothing.
-                    string s2 = (p > 0) ? new string('+', p) : new string('-', Math.Abs(p));
-                    sb.Append(s1 + s2, notes_table[j]);
-                    sb.Append($"{k} ", HighlightColor.None);
+                    var (letter, accidental, octave) = n.GetValues();
+                    int pitchClass = n.NoteNumber % 12;
+                    string letterName = name_table[letter];
+                    // accidental becomes repeated signs: 2 gives "++", -1 gives "-", 0 gives nothing.
+                    string signs = (accidental > 0) ? new string('+', accidental) : new string('-', Math.Abs(accidental));
+                    sb.Append(letterName + signs, notes_table[pitchClass]);
+                    sb.Append($"{octave} ", HighlightColor.None);
                 }
 
                 panel.SetText(sb);

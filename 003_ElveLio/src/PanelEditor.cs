@@ -39,12 +39,12 @@ namespace ElveLio
 
             // A space and two ideographic spaces are added after each tab title; RenameTab uses
             // the same suffix.
-            const string muls = " \u3000\u3000";
+            const string titleSuffix = " \u3000\u3000";
 
             var page = new TabPage
             {
                 Name = name,
-                Text = name + muls,
+                Text = name + titleSuffix,
             };
             _tabc.TabPages.Add(page);
 
@@ -138,10 +138,10 @@ namespace ElveLio
             var page = _tabc.TabPages[oldname];
             if (page == null) return;
 
-            const string muls = " \u3000\u3000";
+            const string titleSuffix = " \u3000\u3000";
 
             page.Name = newname;
-            page.Text = newname + muls;
+            page.Text = newname + titleSuffix;
             ((EditorPageTag)page.Tag).Name = newname;
         }
 

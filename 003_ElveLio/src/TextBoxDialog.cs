@@ -15,7 +15,7 @@ namespace ElveLio
 		private readonly TextBox _edit;
 		private readonly Label _label;
 		private readonly Validator _validator;
-		private readonly Button _button1;
+		private readonly Button _okButton;
 
 		public string ResultText => _edit.Text;
 
@@ -35,13 +35,13 @@ namespace ElveLio
 			this.ShowInTaskbar = false;
 			this.StartPosition = FormStartPosition.Manual;
 
-			var leftright = new FlowLayoutPanel
+			var body = new FlowLayoutPanel
 			{
 				Dock = DockStyle.Fill,
 				AutoSize = true,
 				FlowDirection = FlowDirection.TopDown
 			};
-			this.Controls.Add(leftright);
+			this.Controls.Add(body);
 
 			_edit = new TextBox
 			{
@@ -50,7 +50,7 @@ namespace ElveLio
 				Text = text
 			};
 			_edit.TextChanged += ((sender, e) => { ValidateText(); });
-			leftright.Controls.Add(_edit);
+			body.Controls.Add(_edit);
 
 			_label = new Label
 			{
@@ -58,7 +58,7 @@ namespace ElveLio
 				AutoSize = true,
 				Margin = new Padding(5, 5, 5, 5)
 			};
-			leftright.Controls.Add(_label);
+			body.Controls.Add(_label);
 
 			var bottom = new FlowLayoutPanel
 			{
@@ -66,23 +66,23 @@ namespace ElveLio
 				AutoSize = true,
 				FlowDirection = FlowDirection.RightToLeft
 			};
-			leftright.Controls.Add(bottom);
+			body.Controls.Add(bottom);
 
-			_button1 = new Button
+			_okButton = new Button
 			{
 				Text = "OK"
 			};
-			_button1.Click += Event_Ok;
+			_okButton.Click += Event_Ok;
 
-			var button2 = new Button
+			var cancelButton = new Button
 			{
 				Text = "Cancel"
 			};
 
-			bottom.Controls.Add(button2);
-			bottom.Controls.Add(_button1);
-			this.AcceptButton = _button1;
-			this.CancelButton = button2;
+			bottom.Controls.Add(cancelButton);
+			bottom.Controls.Add(_okButton);
+			this.AcceptButton = _okButton;
+			this.CancelButton = cancelButton;
 
 			// バリデータを登録する。
 			_validator = validator;
@@ -98,11 +98,11 @@ namespace ElveLio
 			if (_validator == null)
 				return;
 
-			string r = _validator(_edit.Text);
+			string message = _validator(_edit.Text);
 			// A null result means the text is valid. Any message disables OK and is shown in the
 			// label.
-			_button1.Enabled = null == r;
-			_label.Text = r;
+			_okButton.Enabled = null == message;
+			_label.Text = message;
 		}
 
 		private void Event_Ok(object sender, EventArgs e)

@@ -102,7 +102,7 @@ namespace ElveLio
 					return false;
 
 				// ドラッグ中のノードを取得する。
-				var target = (TreeNode)e.Data.GetData(typeof(TreeNode));
+				var drag = (TreeNode)e.Data.GetData(typeof(TreeNode));
 
 				// ドロップ先のノードを調べる。
 				var pt = Owner.PointToClient(new Point(e.X, e.Y));
@@ -110,15 +110,15 @@ namespace ElveLio
 
 				// ドラッグのノードがドロップか、
 				// さらにドロップが子ならキャンセル。
-				if (drop == target)
+				if (drop == drag)
 					return false;
 				// A node cannot be dropped into its own subtree, since moving it there would cut
 				// it out of the tree.
-				if (null != drop && IsChildNode(target, drop))
+				if (null != drop && IsChildNode(drag, drop))
 					return false;
 
 				// ドロップのノードにドラッグのノードのコピーを挿入する。
-				var newnode = (TreeNode)target.Clone();
+				var newnode = (TreeNode)drag.Clone();
 
 				// 挿入する。
 				if (drop == null)
@@ -156,7 +156,7 @@ namespace ElveLio
 				Owner.SelectedNode = newnode;
 
 				// drag を削除する。
-				target.Remove();
+				drag.Remove();
 
 				// フォルダーの場合はオープンする。
 				if (newnode.Tag is FolderItem)

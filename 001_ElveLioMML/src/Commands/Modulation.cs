@@ -21,17 +21,17 @@ namespace ElveLio.MML.Commands
 
         internal override bool Pass2Compile(Pass2TrackData track)
         {
-            var (tick, port) = track.GetAdjustedTick();
+            var (tick, adjust) = track.GetAdjustedTick();
 
             switch (ControlMode)
             {
                 case Mode.None:
-                    var x = MusicData.ValvitiaEvent_Control.Create(tick, track.EventId++, port, 1, _value);
-                    track.Valvitia.Add(ref x);
+                    var valvitia = MusicData.ValvitiaEvent_Control.Create(tick, track.EventId++, adjust, 1, _value);
+                    track.Valvitia.Add(ref valvitia);
                     break;
                 case Mode.OnTime:
-                    var y = MusicData.ValvitiaEvent_ControlOnTime.Create(tick, track.EventId++, port, 1, _finalvalue, CalcNoteValue(track.NoteValue, track.Global.TimeBase));
-                    track.Valvitia.Add(ref y);
+                    var valvitiaOnTime = MusicData.ValvitiaEvent_ControlOnTime.Create(tick, track.EventId++, adjust, 1, _finalvalue, CalcNoteValue(track.NoteValue, track.Global.TimeBase));
+                    track.Valvitia.Add(ref valvitiaOnTime);
                     break;
             }
             return false;

@@ -40,7 +40,7 @@ namespace ElveLio.MML.Commands
 
         internal override bool Pass2Compile(Pass2TrackData track)
         {
-            var (tick, port) = track.GetAdjustedTick();
+            var (tick, adjust) = track.GetAdjustedTick();
 
             switch (ControlMode)
             {
@@ -59,12 +59,12 @@ namespace ElveLio.MML.Commands
                     else
                         value = _value;
                     // -99 marks a pitch bend rather than a control number.
-                    var x = MusicData.ValvitiaEvent_Control.Create(tick, track.EventId++, port, -99, value);
-                    track.Valvitia.Add(ref x);
+                    var valvitia = MusicData.ValvitiaEvent_Control.Create(tick, track.EventId++, adjust, -99, value);
+                    track.Valvitia.Add(ref valvitia);
                     break;
                 case Mode.OnTime:
-                    var y = MusicData.ValvitiaEvent_ControlOnTime.Create(tick, track.EventId++, port, -99, _finalvalue, CalcNoteValue(track.NoteValue, track.Global.TimeBase));
-                    track.Valvitia.Add(ref y);
+                    var valvitiaOnTime = MusicData.ValvitiaEvent_ControlOnTime.Create(tick, track.EventId++, adjust, -99, _finalvalue, CalcNoteValue(track.NoteValue, track.Global.TimeBase));
+                    track.Valvitia.Add(ref valvitiaOnTime);
                     break;
             }
             return false;

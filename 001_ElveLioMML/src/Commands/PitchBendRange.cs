@@ -16,11 +16,11 @@ namespace ElveLio.MML.Commands
 
         internal override bool Pass2Compile(Pass2TrackData track)
         {
-            var (tick, port) = track.GetAdjustedTick();
+            var (tick, adjust) = track.GetAdjustedTick();
             // Subtracting 100000000 from the id makes the range event sort ahead of other events
             // at the same tick, presumably ordered by id.
-            var x = MusicData.ValvitiaEvent_Control.Create(tick, track.EventId++ - 100000000, port, -999, _value);
-            track.Valvitia.Add(ref x);
+            var valvitia = MusicData.ValvitiaEvent_Control.Create(tick, track.EventId++ - 100000000, adjust, -999, _value);
+            track.Valvitia.Add(ref valvitia);
             // Must be updated here so that following semitone bends scale by the new range.
             track.PitchBendRange = _value;
             return false;

@@ -15,10 +15,10 @@ namespace ElveLio.MML.Commands
 
         internal override bool Pass2Compile(Pass2TrackData track)
         {
-            // The event is placed at the raw tick, without the port adjustment that control events
-            // use.
-            var x = MusicData.ValvitiaEvent_Tempo.Create(track.Tick, track.EventId++, _value);
-            track.Valvitia.Add(ref x);
+            // The event is placed at the raw tick, without the addition tick that control events
+            // apply.
+            var valvitia = MusicData.ValvitiaEvent_Tempo.Create(track.Tick, track.EventId++, _value);
+            track.Valvitia.Add(ref valvitia);
             return false;
         }
     }

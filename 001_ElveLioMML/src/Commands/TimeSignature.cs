@@ -47,8 +47,8 @@ namespace ElveLio.MML.Commands
                 // base 480 has 1920-tick bars, so ticks 0, 1920, 3840 and so on pass.
                 if ((track.Tick - current.Tick) % (current.GetBarTick(track.Global.TimeBase)) != 0)
                     throw new MMLException(this, "拍子コマンドは小節の先頭にのみ配置できます。");
-                var x = MusicData.ValvitiaEvent_TimeSignature.Create(track.Tick, track.EventId++, _numerator, _denominator);
-                track.Valvitia.Add(ref x);
+                var valvitia = MusicData.ValvitiaEvent_TimeSignature.Create(track.Tick, track.EventId++, _numerator, _denominator);
+                track.Valvitia.Add(ref valvitia);
                 // Appended so that later checks measure from this tick.
                 ts.Add(new TimeSignatureData(track.Tick, _numerator, _denominator));
             }
