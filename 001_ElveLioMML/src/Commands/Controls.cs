@@ -272,12 +272,12 @@ namespace ElveLio.MML.Commands
 			switch (ControlMode)
 			{
 				case Mode.None:
-					valvitia = ValvitiaEvent_Control.Create(tick.Tick, track.EventId++, tick.Adjust, 7, _value);
+					valvitia = ValvitiaEvent_Control.Create(tick.Tick, track.EventId++, tick.Adjust, ControlCode.Volume, _value);
 					track.Valvitia.Add(ref valvitia);
 					break;
 				case Mode.OnTime:
 					// Controller 7 over time: ramps to the final value across one note value.
-					valvitia = ValvitiaEvent_ControlOnTime.Create(tick.Tick, track.EventId++, tick.Adjust, 7, _finalvalue, CalcNoteValue(track.NoteValue, track.Global.TimeBase));
+					valvitia = ValvitiaEvent_ControlOnTime.Create(tick.Tick, track.EventId++, tick.Adjust, ControlCode.Volume, _finalvalue, CalcNoteValue(track.NoteValue, track.Global.TimeBase));
 					track.Valvitia.Add(ref valvitia);
 					break;
 			}
@@ -307,12 +307,12 @@ namespace ElveLio.MML.Commands
 			switch (ControlMode)
 			{
 				case Mode.None:
-					valvitia = ValvitiaEvent_Control.Create(tick.Tick, track.EventId++, tick.Adjust, 11, _value);
+					valvitia = ValvitiaEvent_Control.Create(tick.Tick, track.EventId++, tick.Adjust, ControlCode.Expression, _value);
 					track.Valvitia.Add(ref valvitia);
 					break;
 				case Mode.OnTime:
 					// Controller 11 over time, as for volume.
-					valvitia = ValvitiaEvent_ControlOnTime.Create(tick.Tick, track.EventId++, tick.Adjust, 11, _finalvalue, CalcNoteValue(track.NoteValue, track.Global.TimeBase));
+					valvitia = ValvitiaEvent_ControlOnTime.Create(tick.Tick, track.EventId++, tick.Adjust, ControlCode.Expression, _finalvalue, CalcNoteValue(track.NoteValue, track.Global.TimeBase));
 					track.Valvitia.Add(ref valvitia);
 					break;
 			}
@@ -342,12 +342,12 @@ namespace ElveLio.MML.Commands
 			switch (ControlMode)
 			{
 				case Mode.None:
-					valvitia = ValvitiaEvent_Control.Create(tick.Tick, track.EventId++, tick.Adjust, 10, _value);
+					valvitia = ValvitiaEvent_Control.Create(tick.Tick, track.EventId++, tick.Adjust, ControlCode.Pan, _value);
 					track.Valvitia.Add(ref valvitia);
 					break;
 				case Mode.OnTime:
 					// Controller 10 over time, as for volume.
-					valvitia = ValvitiaEvent_ControlOnTime.Create(tick.Tick, track.EventId++, tick.Adjust, 10, _finalvalue, CalcNoteValue(track.NoteValue, track.Global.TimeBase));
+					valvitia = ValvitiaEvent_ControlOnTime.Create(tick.Tick, track.EventId++, tick.Adjust, ControlCode.Pan, _finalvalue, CalcNoteValue(track.NoteValue, track.Global.TimeBase));
 					track.Valvitia.Add(ref valvitia);
 					break;
 			}

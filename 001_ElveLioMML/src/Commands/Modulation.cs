@@ -26,11 +26,11 @@ namespace ElveLio.MML.Commands
             switch (ControlMode)
             {
                 case Mode.None:
-                    var valvitia = MusicData.ValvitiaEvent_Control.Create(tick, track.EventId++, adjust, 1, _value);
+                    var valvitia = MusicData.ValvitiaEvent_Control.Create(tick, track.EventId++, adjust, MusicData.ControlCode.Modulation, _value);
                     track.Valvitia.Add(ref valvitia);
                     break;
                 case Mode.OnTime:
-                    var valvitiaOnTime = MusicData.ValvitiaEvent_ControlOnTime.Create(tick, track.EventId++, adjust, 1, _finalvalue, CalcNoteValue(track.NoteValue, track.Global.TimeBase));
+                    var valvitiaOnTime = MusicData.ValvitiaEvent_ControlOnTime.Create(tick, track.EventId++, adjust, MusicData.ControlCode.Modulation, _finalvalue, CalcNoteValue(track.NoteValue, track.Global.TimeBase));
                     track.Valvitia.Add(ref valvitiaOnTime);
                     break;
             }

@@ -58,12 +58,11 @@ namespace ElveLio.MML.Commands
                     }
                     else
                         value = _value;
-                    // -99 marks a pitch bend rather than a control number.
-                    var valvitia = MusicData.ValvitiaEvent_Control.Create(tick, track.EventId++, adjust, -99, value);
+                    var valvitia = MusicData.ValvitiaEvent_Control.Create(tick, track.EventId++, adjust, MusicData.ControlCode.PitchBend, value);
                     track.Valvitia.Add(ref valvitia);
                     break;
                 case Mode.OnTime:
-                    var valvitiaOnTime = MusicData.ValvitiaEvent_ControlOnTime.Create(tick, track.EventId++, adjust, -99, _finalvalue, CalcNoteValue(track.NoteValue, track.Global.TimeBase));
+                    var valvitiaOnTime = MusicData.ValvitiaEvent_ControlOnTime.Create(tick, track.EventId++, adjust, MusicData.ControlCode.PitchBend, _finalvalue, CalcNoteValue(track.NoteValue, track.Global.TimeBase));
                     track.Valvitia.Add(ref valvitiaOnTime);
                     break;
             }

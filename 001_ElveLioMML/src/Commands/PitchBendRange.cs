@@ -19,7 +19,7 @@ namespace ElveLio.MML.Commands
             var (tick, adjust) = track.GetAdjustedTick();
             // Subtracting 100000000 from the id makes the range event sort ahead of other events
             // at the same tick, presumably ordered by id.
-            var valvitia = MusicData.ValvitiaEvent_Control.Create(tick, track.EventId++ - 100000000, adjust, -999, _value);
+            var valvitia = MusicData.ValvitiaEvent_Control.Create(tick, track.EventId++ - 100000000, adjust, MusicData.ControlCode.PitchBendRange, _value);
             track.Valvitia.Add(ref valvitia);
             // Must be updated here so that following semitone bends scale by the new range.
             track.PitchBendRange = _value;
