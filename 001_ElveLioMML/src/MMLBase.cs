@@ -348,12 +348,11 @@ namespace ElveLio.MML
 			var c = GetChar();
 			if (c == '\0')
 				return false;
-			var matched = c == expected;
 			if (c == expected)
 			{
 				Pointer++;
 			}
-			return matched;
+			return c == expected;
 		}
 
 		/// <summary>

@@ -288,7 +288,7 @@ namespace ElveLio.MML
         {
             if (multi)
             {
-                _ = Parallel.ForEach(tracks.GetTracks(), (Track track) =>
+                Parallel.ForEach(tracks.GetTracks(), (Track track) =>
                   {
                       track.Pass2Deploy(this.ErrorsPass2);
                   });
@@ -306,7 +306,7 @@ namespace ElveLio.MML
         {
             if (multi)
             {
-                _ = Parallel.ForEach(tracks.GetTracks(), (Track track) =>
+                Parallel.ForEach(tracks.GetTracks(), (Track track) =>
                   {
                       track.Pass2Compile(global, this.ErrorsPass2);
                   });

@@ -39,7 +39,7 @@ namespace ElveLio.MML
             // Parallel only when there are at least two groups; groups share no state.
             if (this.Count > 1 & multi)
             {
-                _ = Parallel.ForEach(_dic, (kv) =>
+                Parallel.ForEach(_dic, (kv) =>
                 {
                     this.Allocate(kv);
                 });
@@ -91,7 +91,7 @@ namespace ElveLio.MML
             foreach (int tr in kv.Key.Tracks)
             {
                 // 初期化
-                _ = alloc.AddLast(new AllocateData(tr, new SPNote(255, 0)));
+                alloc.AddLast(new AllocateData(tr, new SPNote(255, 0)));
             }
 
             foreach (var em in kv.Value)

@@ -62,11 +62,6 @@ namespace ElveLio
             }
             AzukiColorScheme = acs;
         }
-
-        private void s(MML.HighlightColor id, Color fore, Color back)
-        {
-            TextColors[(byte)id] = new TextColor(id, fore, back);
-        }
     }
 
     

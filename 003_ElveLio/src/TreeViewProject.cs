@@ -140,7 +140,7 @@ namespace ElveLio
 						// ドロップのノードの前に挿入する。
 						drop.Parent.Nodes.Insert(drop.Index, newnode);
 					}
-					else if (drop.Tag is FolderItem fitem)
+					else if (drop.Tag is FolderItem)
 					{
 						// フォルダーのノードなら子の一番最初に挿入する。
 						drop.Nodes.Insert(0, newnode);
@@ -204,13 +204,13 @@ namespace ElveLio
 		{
 			var imageList = new ImageList();
 			imageList.Images.Add("project",
-				(Image)Properties.Resources.ProjectFilterFile_16x);
+				Properties.Resources.ProjectFilterFile_16x);
 			imageList.Images.Add("folder_open",
-				(Image)Properties.Resources.FolderOpened_grey_16x);
+				Properties.Resources.FolderOpened_grey_16x);
 			imageList.Images.Add("folder_close",
-				(Image)Properties.Resources.FolderClosed_grey_16x);
+				Properties.Resources.FolderClosed_grey_16x);
 			imageList.Images.Add("code",
-				(Image)Properties.Resources.Code_16x);
+				Properties.Resources.Code_16x);
 			this.ImageList = imageList;
 			// OwnerDrawText lets the drag helper draw the drop marker.
 			this.DrawMode = TreeViewDrawMode.OwnerDrawText;
