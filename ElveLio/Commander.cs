@@ -273,7 +273,7 @@ namespace ElveLio
                 sb.Append($"{info.Octave}", HighlightColor.Int);
                 sb.AppendNewLine();
 
-                // The letter comes from letter (0..6 into name_table), but the color from the pitch
+                // The name comes from the letter (0..6 into name_table), but the color from the pitch
                 // class NoteNumber % 12 over twelve chromatic entries. For example, note number 61
                 // always uses Note_Cs.
                 string[] name_table = new string[]{"C", "D", "E", "F", "G", "A", "B"};
