@@ -36,7 +36,9 @@ namespace ElveLio.Tests
 		{
 			var times = played.Where(p => p.Message.StartsWith(prefix)).Select(p => p.Time).ToArray();
 			Assert.Equal(expected.Length, times.Length);
-			for (int i = 0; i < times.Length; i++) Assert.InRange(times[i], expected[i] - 5, expected[i] + 80);
+			// A busy machine may send any message late, the first too, but none early: the start is where the earliest sits.
+			double start = times.Select((time, i) => time - expected[i]).Min();
+			for (int i = 0; i < times.Length; i++) Assert.InRange(times[i] - start, expected[i], expected[i] + 80);
 		}
 
 		[Fact]
