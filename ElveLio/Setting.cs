@@ -41,18 +41,15 @@ namespace ElveLio
 
 		/// <summary>
 		/// First-run defaults: a window in the middle of the screen, the devices on the ports in their
-		/// order, a single thread.
+		/// order (Fix fits the list to the ports), a single thread.
 		/// </summary>
 		public void Initialize()
 		{
 			Form = FormSetting.Default();
-			string[] names;
 			using (var manager = new DeviceManager())
 			{
-				names = manager.GetDeviceNameList();
+				Device.Names = manager.GetDeviceNameList();
 			}
-			Device.Names = new string[PortCount];
-			Array.Copy(names, Device.Names, Math.Min(names.Length, PortCount));
 			CompileMode = CompileMode.SingleThread;
 		}
 
