@@ -57,8 +57,9 @@ namespace ElveLio
 				if (_owner.TabCount > 1 &&
 					!_dragBox.Contains(e.Location))
 				{
-					// DoDragDrop blocks until the drop ends, so clearing the tab afterwards ends
-					// this gesture.
+					// Under Mono the drop may be handled after DoDragDrop returns, so the drop
+					// takes the dragged tab from its own data, and clearing it here ends this
+					// gesture.
 					_dragging = true;
 					_owner.DoDragDrop(_dragTab, DragDropEffects.Move);
 					_dragging = false;
@@ -95,11 +96,12 @@ namespace ElveLio
 					e.Data.GetDataPresent(typeof(TabPage)))
 				{
 					e.Effect = DragDropEffects.Move;
+					TabPage dragTab = (TabPage)e.Data.GetData(typeof(TabPage));
 					// Dropping a tab onto itself changes nothing and reports no effect.
-					if (_dragTab != page)
+					if (dragTab != page)
 					{
 						List<TabPage> pagesToMove = new List<TabPage>();
-						int dragIndex = _owner.TabPages.IndexOf(_dragTab);
+						int dragIndex = _owner.TabPages.IndexOf(dragTab);
 						int index = _owner.TabPages.IndexOf(page);
 						int insertPos;
 						// Moving right: the pages after the dragged tab, up to and including the
@@ -125,7 +127,7 @@ namespace ElveLio
 							while (true)
 							{
 								TabPage p = _owner.TabPages[index];
-								if (p == _dragTab)
+								if (p == dragTab)
 									break;
 								pagesToMove.Add(p);
 								_owner.TabPages.RemoveAt(index);
